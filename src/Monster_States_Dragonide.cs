@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Monster_States_Dragonide
+{
+    Idle,
+    Attack,
+    Straight_Attack,
+    Death,
+}
