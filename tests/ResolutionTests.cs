@@ -10,7 +10,7 @@ public class ResolutionTests : Scene
 	{
 		Screen.SetResolution(width, height, false);
 		Application.loadedLevelName = "";
-		Make("Resolution").AddComponent<Resolution>().gameObject.SetActive(true);
+		stage.Resolution();
 		Time.RunFrame(1 / 60f);
 		Assert.Equal((newWidth, newHeight, full), (Screen.width, Screen.height, Screen.fullScreen));
 		Assert.Equal("Life Of Leopard Main", Application.loadedLevelName);

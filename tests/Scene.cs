@@ -1,15 +1,15 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 // The engine stand-in is static: the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Builds a test's objects inactive, as a host does, and removes them after the test.
+// Each test builds its scene through the example's Stage, as the example host does, and removes
+// it after the test.
 public abstract class Scene : IDisposable
 {
-	readonly List<GameObject> made = new List<GameObject>();
+	protected readonly Stage stage = new Stage();
 
 	protected Scene()
 	{
@@ -17,16 +17,6 @@ public abstract class Scene : IDisposable
 		Player_Info.users_info.Clear();
 		PhotonNetwork.isMasterClient = true;
 		UnityEngine.Random.seed = 1;
-	}
-
-	protected GameObject Make(string name, GameObject parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		made.Add(go);
-		return go;
 	}
 
 	protected static void Frames(float seconds)
@@ -37,7 +27,6 @@ public abstract class Scene : IDisposable
 
 	public void Dispose()
 	{
-		foreach (GameObject go in made)
-			UnityEngine.Object.Destroy(go);
+		stage.Clear();
 	}
 }

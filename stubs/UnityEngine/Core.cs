@@ -97,7 +97,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public bool activeSelf { get { return active; } }
-		internal bool activeInHierarchy
+		public bool activeInHierarchy
 		{
 			get { return active && !destroyed && scene.Contains(this) && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
