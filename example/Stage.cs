@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // Does Unity's part for one scene: builds its objects inactive with the game's own components and
@@ -11,6 +12,13 @@ public class Stage
 	// The object that the player's button presses are sent to.
 	public GameObject screen;
 	public Camera_Follow mainCamera;
+	// A monster's two copies: the master peer's and a client peer's.
+	public class Copies
+	{
+		public string name;
+		public GameObject master, client;
+	}
+	public readonly List<Copies> monsters = new List<Copies>();
 
 	public GameObject Make(string name, GameObject parent = null)
 	{
@@ -120,5 +128,110 @@ public class Stage
 		animals.label_levelupResult = new GameObject[] { Shown("Fail Label", levelup), Shown("Success Label", levelup) };
 		Activate();
 		return animals;
+	}
+
+	public GameObject Player(string name, Vector3 position)
+	{
+		GameObject go = Make(name);
+		go.transform.position = position;
+		go.AddComponent<Player_Info>();
+		return go;
+	}
+
+	public Camera_Shake CameraShake()
+	{
+		GameObject go = Make("Camera Shake");
+		go.tag = "CameraShake";
+		return go.AddComponent<Camera_Shake>();
+	}
+
+	// A monster's prefab: placeholder clips (1 s each) and sounds, a body and a blood effect.
+	GameObject Body(string name, Vector3 position)
+	{
+		GameObject go = Make(name);
+		go.transform.position = position;
+		go.AddComponent<Animation>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<AudioSource>();
+		go.AddComponent<Effect_Sound>().sound_clips = Enumerable.Range(0, 10).Select(i => new AudioClip { name = "Sound " + i, length = 1 }).ToArray();
+		go.AddComponent<Monster_Damage>().damage = 10;
+		return go;
+	}
+
+	static AnimationClip[] Clips(GameObject go, string name, int count)
+	{
+		AnimationClip[] clips = new AnimationClip[count];
+		for (int i = 0; i < count; i++)
+		{
+			clips[i] = new AnimationClip { name = count == 1 ? name : name + " " + i, length = 1 };
+			go.animation.AddClip(clips[i], clips[i].name);
+			if (go.animation.clip == null)
+				go.animation.clip = clips[i];
+		}
+		return clips;
+	}
+
+	static AnimationClip Clip(GameObject go, string name) { return Clips(go, name, 1)[0]; }
+
+	static GameObject BloodEffect()
+	{
+		GameObject blood = (GameObject)Resources.Load("Blood", typeof(GameObject));
+		blood.tag = "Blood";
+		blood.AddComponent<Blood_Effect>();
+		return blood;
+	}
+
+	// The inspector fields that the Werewolf, the Mummy and the Evil Watcher share.
+	static void Fighter(dynamic monster, GameObject go, int attacks)
+	{
+		monster.idleAnimation = Clips(go, "Idle", 1);
+		monster.walkAnimation = Clip(go, "Walk");
+		monster.runAnimation = Clip(go, "Run");
+		monster.attackAnimation = Clips(go, "Attack", attacks);
+		monster.attackAnimation_speed = Enumerable.Repeat(1f, attacks).ToArray();
+		monster.deathAnimation = Clip(go, "Death");
+		monster.body_collider = go.GetComponent<CapsuleCollider>();
+		monster.BloodEffect = BloodEffect();
+	}
+
+	public Attack_Animals_Werewolf Werewolf(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Werewolf werewolf = go.AddComponent<Attack_Animals_Werewolf>();
+		Fighter(werewolf, go, 3);
+		werewolf.straight_AttackAnimation = Clip(go, "Straight Attack");
+		werewolf.protection_AttackAnimation = Clip(go, "Protection");
+		werewolf.jump_AttackAnimation = Clips(go, "Jump Attack", 2);
+		return werewolf;
+	}
+
+	public Attack_Animals_Mummy Mummy(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Mummy mummy = go.AddComponent<Attack_Animals_Mummy>();
+		Fighter(mummy, go, 4);
+		return mummy;
+	}
+
+	public Attack_Animals_Evil_Watcher Evil_Watcher(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Evil_Watcher evil_watcher = go.AddComponent<Attack_Animals_Evil_Watcher>();
+		Fighter(evil_watcher, go, 2);
+		return evil_watcher;
+	}
+
+	// The monster's network script beside it, observed by a PhotonView, as its prefab has them.
+	public T Remote<T>(MonoBehaviour monster) where T : MonoBehaviour, new()
+	{
+		GameObject go = monster.gameObject;
+		dynamic remote = go.AddComponent<T>();
+		remote.attack_Animals = (dynamic)monster;
+		remote.effect_Sound = go.GetComponent<Effect_Sound>();
+		PhotonView view = go.AddComponent<PhotonView>();
+		view.observed = (T)remote;
+		remote._PhotonView = view;
+		return (T)remote;
 	}
 }

@@ -25,8 +25,18 @@ public abstract class Scene : IDisposable
 			Time.RunFrame(1 / 60f);
 	}
 
+	// Counts the blood effects spawned since the last count, and removes them.
+	protected static int CountBlood()
+	{
+		int count = 0;
+		for (GameObject blood; (blood = GameObject.FindWithTag("Blood")) != null; count++)
+			UnityEngine.Object.Destroy(blood);
+		return count;
+	}
+
 	public void Dispose()
 	{
 		stage.Clear();
+		CountBlood();
 	}
 }
