@@ -30,10 +30,17 @@ public class Stage
 		return go;
 	}
 
+	// A mirrored monster's copies wake on their own peer's side.
 	public void Activate()
 	{
 		foreach (GameObject go in made)
-			go.SetActive(true);
+			if (!monsters.Any(copies => copies.master == go || copies.client == go))
+				go.SetActive(true);
+		if (monsters.Count > 0)
+		{
+			Side(true);
+			Side(false);
+		}
 	}
 
 	public void Clear()
@@ -42,6 +49,7 @@ public class Stage
 			Object.Destroy(go);
 		made.Clear();
 		shown.Clear();
+		monsters.Clear();
 	}
 
 	GameObject Shown(string name, GameObject parent = null)
@@ -233,5 +241,108 @@ public class Stage
 		view.observed = (T)remote;
 		remote._PhotonView = view;
 		return (T)remote;
+	}
+
+	static Change_Shader Shaders(GameObject go)
+	{
+		Change_Shader change_shader = go.AddComponent<Change_Shader>();
+		change_shader.shaders = new Shader[] { new Shader { name = "Transparent" }, new Shader { name = "Opaque" } };
+		change_shader.renderers = new Renderer[] { go.AddComponent<Renderer>() };
+		return change_shader;
+	}
+
+	public Attack_Animals_Dragonide Dragonide(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Dragonide dragonide = go.AddComponent<Attack_Animals_Dragonide>();
+		Clips(go, "Idle", 1);
+		dragonide.deathAnimation = Clip(go, "Death");
+		dragonide.body_collider = go.GetComponent<CapsuleCollider>();
+		dragonide.BloodEffect = BloodEffect();
+		return dragonide;
+	}
+
+	public Attack_Animals_Vampire Vampire(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Vampire vampire = go.AddComponent<Attack_Animals_Vampire>();
+		Clips(go, "Idle", 1);
+		vampire.deathAnimation = Clip(go, "Death");
+		vampire.body_collider = go.GetComponent<CapsuleCollider>();
+		vampire.BloodEffect = BloodEffect();
+		vampire.change_shader = Shaders(go);
+		return vampire;
+	}
+
+	public Attack_Animals_Hellhound Hellhound(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Hellhound hellhound = go.AddComponent<Attack_Animals_Hellhound>();
+		Clips(go, "Idle", 1);
+		hellhound.attackAnimation = Clip(go, "Attack");
+		hellhound.BloodEffect = BloodEffect();
+		return hellhound;
+	}
+
+	public Attack_Animals_Hellhound_Boss Hellhound_Boss(string name, Vector3 position)
+	{
+		GameObject go = Body(name, position);
+		Attack_Animals_Hellhound_Boss boss = go.AddComponent<Attack_Animals_Hellhound_Boss>();
+		Clips(go, "Idle", 1);
+		boss.deathAnimation = Clip(go, "Death");
+		boss.body_collider = go.GetComponent<CapsuleCollider>();
+		boss.BloodEffect = BloodEffect();
+		boss.change_shader = Shaders(go);
+		return boss;
+	}
+
+	// A monster's master and client copies, each with its network script and PhotonView.
+	public Copies Mirrored<TRemote>(string name, Vector3 position, System.Func<string, Vector3, MonoBehaviour> build) where TRemote : MonoBehaviour, new()
+	{
+		Copies copies = new Copies { name = name };
+		copies.master = Remote<TRemote>(build(name, position)).gameObject;
+		copies.client = Remote<TRemote>(build(name, position)).gameObject;
+		monsters.Add(copies);
+		return copies;
+	}
+
+	// Whose side runs: the master peer's, with the client copies inactive, or a client peer's,
+	// with the master copies inactive.
+	void Side(bool master)
+	{
+		PhotonNetwork.isMasterClient = master;
+		foreach (Copies copies in monsters)
+		{
+			if (copies.master != null)
+				copies.master.SetActive(master);
+			if (copies.client != null)
+				copies.client.SetActive(!master);
+		}
+	}
+
+	// One frame of the hunt: the master's side, then each master view's stream handed to its
+	// client copy, then the client's side, both at the same time.
+	public void HuntFrame(float deltaTime)
+	{
+		float start = Time.time;
+		Side(true);
+		Time.RunFrame(deltaTime);
+		Time.time = start;
+		Side(false);
+		foreach (Copies copies in monsters)
+			if (copies.master != null && copies.client != null)
+			{
+				List<object> values = new List<object>();
+				copies.master.GetComponent<PhotonView>().Serialize(new PhotonStream(true, values));
+				copies.client.GetComponent<PhotonView>().Serialize(new PhotonStream(false, values));
+			}
+		Time.RunFrame(deltaTime);
+	}
+
+	// A player's bite: Damage sent to the monster's master copy, on the master's side.
+	public void Hit(Copies copies, int damage)
+	{
+		Side(true);
+		copies.master.SendMessage("Damage", damage);
 	}
 }
