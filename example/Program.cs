@@ -39,12 +39,14 @@ public static class Program
 			stage.OpenHunt();
 		else if (args[0] == "animals")
 			stage.Animals();
+		else if (args[0] == "hunt")
+			stage.Hunt();
 		else
 		{
 			Console.Error.WriteLine("unknown scene: " + args[0]);
 			return 2;
 		}
-		Time.RunFrame(1 / 60f);
+		Frame(stage);
 		Print(stage, "start");
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -54,19 +56,66 @@ public static class Program
 				continue;
 			if (words[0] == "wait")
 				for (int i = 0; i < Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) * 60); i++)
-					Time.RunFrame(1 / 60f);
+					Frame(stage);
+			else if (words[0] == "hit")
+			{
+				stage.Hit(stage.monsters.First(m => m.name == words[1]), int.Parse(words[2]));
+				Frame(stage);
+			}
 			else
 			{
 				stage.screen.SendMessage(words[0]);
-				Time.RunFrame(1 / 60f);
+				Frame(stage);
 			}
 			Print(stage, line);
 		}
 		return 0;
 	}
 
+	static readonly Dictionary<GameObject, AudioClip> sounding = new Dictionary<GameObject, AudioClip>();
+
+	// One frame; in the hunt, each sound that a copy starts is shown as it comes.
+	static void Frame(Stage stage)
+	{
+		if (stage.monsters.Count == 0)
+		{
+			Time.RunFrame(1 / 60f);
+			return;
+		}
+		stage.HuntFrame(1 / 60f);
+		foreach (Stage.Copies copies in stage.monsters)
+			foreach (GameObject copy in new[] { copies.master, copies.client })
+			{
+				if (copy == null)
+					continue;
+				AudioSource audio = copy.GetComponent<AudioSource>();
+				AudioClip now = audio.isPlaying ? audio.clip : null, before;
+				sounding.TryGetValue(copy, out before);
+				if (now != null && now != before)
+					Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0:F2} s] {1} {2} plays {3}", Time.time, copies.name, copy == copies.master ? "master" : "client", now.name));
+				sounding[copy] = now;
+			}
+	}
+
+	static string Monster(GameObject copy, Type type)
+	{
+		if (copy == null)
+			return "gone";
+		Component script = copy.GetComponent(type);
+		System.Reflection.FieldInfo state = type.GetField("monster_States") ?? type.GetField("status");
+		string clip = Stage.clipNames.FirstOrDefault(name => copy.animation.IsPlaying(name)) ?? copy.animation.clip.name;
+		return string.Format(CultureInfo.InvariantCulture, "{0}, health {1}, clip {2}, at {3}", state.GetValue(script), type.GetField("health").GetValue(script), clip, copy.transform.position);
+	}
+
 	static void Print(Stage stage, string command)
 	{
+		if (stage.monsters.Count > 0)
+		{
+			Console.WriteLine("== " + command + string.Format(CultureInfo.InvariantCulture, " (t = {0:F2} s)", Time.time));
+			foreach (Stage.Copies copies in stage.monsters)
+				Console.WriteLine(copies.name.PadRight(15) + "master: " + Monster(copies.master, copies.script) + (copies.client == null ? "" : "\n" + "".PadRight(15) + "client: " + Monster(copies.client, copies.script)));
+			return;
+		}
 		Console.WriteLine("== " + command);
 		if (Screen.width > 0)
 			Console.WriteLine("screen: " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full screen" : ""));

@@ -17,6 +17,7 @@ public class Stage
 	{
 		public string name;
 		public GameObject master, client;
+		public System.Type script;
 	}
 	public readonly List<Copies> monsters = new List<Copies>();
 
@@ -167,6 +168,9 @@ public class Stage
 		return go;
 	}
 
+	// Every placeholder clip's name, for the host to tell which one plays.
+	public static readonly HashSet<string> clipNames = new HashSet<string>();
+
 	static AnimationClip[] Clips(GameObject go, string name, int count)
 	{
 		AnimationClip[] clips = new AnimationClip[count];
@@ -174,6 +178,7 @@ public class Stage
 		{
 			clips[i] = new AnimationClip { name = count == 1 ? name : name + " " + i, length = 1 };
 			go.animation.AddClip(clips[i], clips[i].name);
+			clipNames.Add(clips[i].name);
 			if (go.animation.clip == null)
 				go.animation.clip = clips[i];
 		}
@@ -299,8 +304,9 @@ public class Stage
 	// A monster's master and client copies, each with its network script and PhotonView.
 	public Copies Mirrored<TRemote>(string name, Vector3 position, System.Func<string, Vector3, MonoBehaviour> build) where TRemote : MonoBehaviour, new()
 	{
-		Copies copies = new Copies { name = name };
-		copies.master = Remote<TRemote>(build(name, position)).gameObject;
+		MonoBehaviour master = build(name, position);
+		Copies copies = new Copies { name = name, script = master.GetType() };
+		copies.master = Remote<TRemote>(master).gameObject;
 		copies.client = Remote<TRemote>(build(name, position)).gameObject;
 		monsters.Add(copies);
 		return copies;
@@ -344,5 +350,24 @@ public class Stage
 	{
 		Side(true);
 		copies.master.SendMessage("Damage", damage);
+	}
+
+	// The seven monsters, two players at different distances and the camera shake. The Mummy has
+	// no network script among the game's scripts, so it has a master copy only, run by its own AI.
+	public void Hunt()
+	{
+		Player("Player 1", new Vector3(0, 0, 10));
+		Player("Player 2", new Vector3(50, 0, 40));
+		CameraShake();
+		Mirrored<Attack_Animals_Werewolf_Remote>("Werewolf", new Vector3(0, 0, 0), Werewolf);
+		Attack_Animals_Mummy mummy = Mummy("Mummy", new Vector3(20, 0, 0));
+		mummy.isControll = true;
+		monsters.Add(new Copies { name = "Mummy", master = mummy.gameObject, script = mummy.GetType() });
+		Mirrored<Attack_Animals_Evil_Watcher_Remote>("Evil Watcher", new Vector3(40, 0, 0), Evil_Watcher);
+		Mirrored<Attack_Animals_Dragonide_Remote>("Dragonide", new Vector3(60, 0, 0), Dragonide);
+		Mirrored<Attack_Animals_Vampire_Remote>("Vampire", new Vector3(80, 0, 0), Vampire);
+		Mirrored<Attack_Animals_Hellhound_Remote>("Hellhound", new Vector3(100, 0, 0), Hellhound);
+		Mirrored<Attack_Animals_Hellhound_Boss_Remote>("Hellhound Boss", new Vector3(120, 0, 0), Hellhound_Boss);
+		Activate();
 	}
 }
