@@ -17,7 +17,7 @@ public class RemoteTests : Scene
 		return copies.master.GetComponent<T>();
 	}
 
-	void Frames(float seconds)
+	void HuntFrames(float seconds)
 	{
 		for (int i = 0; i < Math.Max(1, Math.Round(seconds * 60)); i++)
 			stage.HuntFrame(1 / 60f);
@@ -31,13 +31,13 @@ public class RemoteTests : Scene
 	void Follows(Action hurt)
 	{
 		copies.master.transform.position = new Vector3(5, 0, 0);
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(5f, copies.client.transform.position.x);
 		Assert.Equal(0, CountBlood());
 		copies.master.transform.position = new Vector3(10, 0, 0);
 		hurt();
 		CountBlood();
-		Frames(0);
+		HuntFrames(0);
 		Assert.InRange(copies.client.transform.position.x, 5.01f, 9.99f);
 		Assert.Equal(1, CountBlood());
 	}
@@ -46,12 +46,12 @@ public class RemoteTests : Scene
 	void Dies(dynamic master, dynamic client, Action die, Action revive)
 	{
 		die();
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(("Ragdoll", LayerMask.NameToLayer("Ragdoll_No_Eat")), (copies.client.tag, copies.client.layer));
 		float health = client.health;
 		revive();
 		master.health = 100f;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(health, (float)client.health);
 	}
 
@@ -63,12 +63,12 @@ public class RemoteTests : Scene
 		Assert.Equal((73f, Monster_States_Werewolf.Idle, master.check_time, master.protection_check_time), (client.health, client.monster_States, client.check_time, client.protection_check_time));
 		Assert.True(copies.client.animation.IsPlaying("Idle"));
 		Assert.Equal("Sound 9", Sound());
-		Frames(1);
+		HuntFrames(1);
 		Assert.Equal("none", Sound());
 		master.isControll = false;
 		master.monster_States = Monster_States_Werewolf.Jump_Attack_End;
 		master.straight_attack_check_time = 7;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((7f, "Sound 0"), (client.straight_attack_check_time, Sound()));
 		Assert.True(shake.shake_check_time > 0);
 		Dies(master, client, () => master.monster_States = Monster_States_Werewolf.Death, () => master.monster_States = Monster_States_Werewolf.Idle);
@@ -83,7 +83,7 @@ public class RemoteTests : Scene
 		master.isControll = false;
 		master.monster_States = Monster_States_Evil_Watcher.Attack;
 		master.attack_type = 1;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((Monster_States_Evil_Watcher.Attack, 1, "Sound 1"), (client.monster_States, client.attack_type, Sound()));
 		Dies(master, client, () => master.monster_States = Monster_States_Evil_Watcher.Death, () => master.monster_States = Monster_States_Evil_Watcher.Idle);
 	}
@@ -98,9 +98,9 @@ public class RemoteTests : Scene
 		master.monster_States = Monster_States_Dragonide.Attack;
 		master.check_time = 1.5f;
 		master.straight_attack_check_time = 4;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((1.5f, 4f, "Sound 1"), (client.check_time, client.straight_attack_check_time, Sound()));
-		Frames(1.2f);
+		HuntFrames(1.2f);
 		Assert.Equal("Sound 0", Sound());
 		Assert.True(shake.shake_check_time > 0);
 		Dies(master, client, () => master.monster_States = Monster_States_Dragonide.Death, () => master.monster_States = Monster_States_Dragonide.Idle);
@@ -117,11 +117,11 @@ public class RemoteTests : Scene
 		master.transparent_flag = true;
 		master.transparent_state = 2;
 		master.running_attack_count = 3;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(("Transparent", 3), (renderer.material.shader.name, client.running_attack_count));
 		master.transparent_state = 1;
 		master.monster_States = Monster_States_Vampire.Stomp_Attack_Ready;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(("Opaque", "Sound 7"), (renderer.material.shader.name, Sound()));
 		Dies(master, client, () => master.monster_States = Monster_States_Vampire.Death, () => master.monster_States = Monster_States_Vampire.Idle);
 	}
@@ -135,10 +135,10 @@ public class RemoteTests : Scene
 		copies.master.animation.clip = master.attackAnimation;
 		master.start_flag = true;
 		master.status = 2;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((70f, 2, true, "Monster"), (client.health, client.status, client.start_flag, copies.client.tag));
 		Assert.Equal("Sound 0", Sound());
-		Frames(1);
+		HuntFrames(1);
 		Assert.Equal("none", Sound());
 		Dies(master, client, () => master.status = -99, () => master.status = 0);
 		Assert.Equal("Sound 1", Sound());
@@ -150,7 +150,7 @@ public class RemoteTests : Scene
 		Attack_Animals_Hellhound_Boss client, master = Pair<Attack_Animals_Hellhound_Boss, Attack_Animals_Hellhound_Boss_Remote>(stage.Hellhound_Boss, out client);
 		Follows(() => master.health = 50);
 		master.status = 3;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((50f, 3, "Sound 0"), (client.health, client.status, Sound()));
 		Assert.True(shake.shake_check_time > 0);
 		Renderer renderer = client.change_shader.renderers[0];
@@ -158,14 +158,14 @@ public class RemoteTests : Scene
 		master.transparent_state = 2;
 		master.status = 8;
 		master.attack_type = 3;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal(("Transparent", "Sound 1", true), (renderer.material.shader.name, Sound(), client_audio.loop));
 		master.transparent_state = 1;
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal("Opaque", renderer.material.shader.name);
 		Dies(master, client, () => master.status = -99, () => master.status = 0);
 		Assert.False(client.rigidbody.isKinematic);
-		Frames(4);
+		HuntFrames(4);
 		Assert.True(client.rigidbody.isKinematic);
 	}
 
@@ -173,7 +173,7 @@ public class RemoteTests : Scene
 	public void A_copy_whose_peer_becomes_master_takes_control_and_the_master_removes_a_fallen_monster()
 	{
 		Attack_Animals_Werewolf client, master = Pair<Attack_Animals_Werewolf, Attack_Animals_Werewolf_Remote>(stage.Werewolf, out client);
-		Frames(0);
+		HuntFrames(0);
 		Assert.Equal((true, false, true), (master.isControll, client.isControll, client.body_collider.isTrigger));
 		PhotonNetwork.isMasterClient = true;
 		Time.RunFrame(1 / 60f);
@@ -191,7 +191,7 @@ public class RemoteTests : Scene
 		stage.Clear();
 		Pair<Attack_Animals_Werewolf, Attack_Animals_Werewolf_Remote>(stage.Werewolf, out client);
 		copies.master.transform.position = new Vector3(0, -101, 0);
-		Frames(0);
+		HuntFrames(0);
 		Assert.True(copies.master == null);
 	}
 }

@@ -28,9 +28,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original as GameObject;
-			if (ReferenceEquals(source, null))
-				return (Object)original.MemberwiseClone();
+			GameObject source = (GameObject)original;
 			GameObject copy = new GameObject(source.name + "(Clone)", false);
 			copy.tag = source.tag;
 			copy.layer = source.layer;
@@ -55,18 +53,13 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			GameObject go = obj as GameObject;
-			if (!ReferenceEquals(go, null))
-			{
-				foreach (Transform child in go.transform.children.ToArray())
-					Destroy(child.gameObject);
-				foreach (Component c in go.components)
-					c.destroyed = true;
-				GameObject.scene.Remove(go);
-			}
-			else if (obj is Component)
-				((Component)obj).gameObject.components.Remove((Component)obj);
-			obj.destroyed = true;
+			GameObject go = (GameObject)obj;
+			foreach (Transform child in go.transform.children.ToArray())
+				Destroy(child.gameObject);
+			foreach (Component c in go.components)
+				c.destroyed = true;
+			GameObject.scene.Remove(go);
+			go.destroyed = true;
 		}
 	}
 
@@ -231,23 +224,22 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
+		public void StartCoroutine(IEnumerator routine) { Start(routine, null); }
 
-		public Coroutine StartCoroutine(string methodName, object value)
+		public void StartCoroutine(string methodName, object value)
 		{
 			object body;
 			Invoke(methodName, value, true, out body);
-			return Start((IEnumerator)body, methodName);
+			Start((IEnumerator)body, methodName);
 		}
 
 		public void StopCoroutine(string methodName) { routines.RemoveAll(r => r.owner == this && r.name == methodName); }
 
-		Coroutine Start(IEnumerator body, string name)
+		void Start(IEnumerator body, string name)
 		{
 			Routine r = new Routine { owner = this, name = name, body = body };
 			routines.Add(r);
 			Step(r);
-			return new Coroutine();
 		}
 
 		static void Step(Routine r)
@@ -269,8 +261,6 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.owner.destroyed || r.owner.gameObject.destroyed);
 		}
 	}
-
-	public class Coroutine { }
 
 	public class WaitForSeconds
 	{
