@@ -64,7 +64,7 @@ public static class Program
 			}
 			else
 			{
-				stage.screen.SendMessage(words[0]);
+				stage.screen.SendMessage(words[0], null);
 				Frame(stage);
 			}
 			Print(stage, line);

@@ -256,48 +256,50 @@ public class Stage
 		return change_shader;
 	}
 
-	public Attack_Animals_Dragonide Dragonide(string name, Vector3 position)
+	// The Dragonide, the Vampire, the Hellhound and the Hellhound Boss: an idle clip and a blood
+	// effect, and the death clip and body collider where their scripts have them.
+	T Mirror_Only<T>(string name, Vector3 position) where T : MonoBehaviour, new()
 	{
 		GameObject go = Body(name, position);
-		Attack_Animals_Dragonide dragonide = go.AddComponent<Attack_Animals_Dragonide>();
+		dynamic monster = go.AddComponent<T>();
 		Clips(go, "Idle", 1);
-		dragonide.deathAnimation = Clip(go, "Death");
-		dragonide.body_collider = go.GetComponent<CapsuleCollider>();
-		dragonide.BloodEffect = BloodEffect();
+		monster.BloodEffect = BloodEffect();
+		return (T)monster;
+	}
+
+	static void Mortal(dynamic monster, GameObject go)
+	{
+		monster.deathAnimation = Clip(go, "Death");
+		monster.body_collider = go.GetComponent<CapsuleCollider>();
+	}
+
+	public Attack_Animals_Dragonide Dragonide(string name, Vector3 position)
+	{
+		Attack_Animals_Dragonide dragonide = Mirror_Only<Attack_Animals_Dragonide>(name, position);
+		Mortal(dragonide, dragonide.gameObject);
 		return dragonide;
 	}
 
 	public Attack_Animals_Vampire Vampire(string name, Vector3 position)
 	{
-		GameObject go = Body(name, position);
-		Attack_Animals_Vampire vampire = go.AddComponent<Attack_Animals_Vampire>();
-		Clips(go, "Idle", 1);
-		vampire.deathAnimation = Clip(go, "Death");
-		vampire.body_collider = go.GetComponent<CapsuleCollider>();
-		vampire.BloodEffect = BloodEffect();
-		vampire.change_shader = Shaders(go);
+		Attack_Animals_Vampire vampire = Mirror_Only<Attack_Animals_Vampire>(name, position);
+		Mortal(vampire, vampire.gameObject);
+		vampire.change_shader = Shaders(vampire.gameObject);
 		return vampire;
 	}
 
 	public Attack_Animals_Hellhound Hellhound(string name, Vector3 position)
 	{
-		GameObject go = Body(name, position);
-		Attack_Animals_Hellhound hellhound = go.AddComponent<Attack_Animals_Hellhound>();
-		Clips(go, "Idle", 1);
-		hellhound.attackAnimation = Clip(go, "Attack");
-		hellhound.BloodEffect = BloodEffect();
+		Attack_Animals_Hellhound hellhound = Mirror_Only<Attack_Animals_Hellhound>(name, position);
+		hellhound.attackAnimation = Clip(hellhound.gameObject, "Attack");
 		return hellhound;
 	}
 
 	public Attack_Animals_Hellhound_Boss Hellhound_Boss(string name, Vector3 position)
 	{
-		GameObject go = Body(name, position);
-		Attack_Animals_Hellhound_Boss boss = go.AddComponent<Attack_Animals_Hellhound_Boss>();
-		Clips(go, "Idle", 1);
-		boss.deathAnimation = Clip(go, "Death");
-		boss.body_collider = go.GetComponent<CapsuleCollider>();
-		boss.BloodEffect = BloodEffect();
-		boss.change_shader = Shaders(go);
+		Attack_Animals_Hellhound_Boss boss = Mirror_Only<Attack_Animals_Hellhound_Boss>(name, position);
+		Mortal(boss, boss.gameObject);
+		boss.change_shader = Shaders(boss.gameObject);
 		return boss;
 	}
 

@@ -20,7 +20,7 @@ public class ScreenTests : Scene
 
 	void Press(string button)
 	{
-		stage.screen.SendMessage(button);
+		stage.screen.SendMessage(button, null);
 		Time.RunFrame(1 / 60f);
 	}
 

@@ -110,7 +110,7 @@ namespace UnityEngine
 				if (!ReferenceEquals(b, null) && !b.awoken)
 				{
 					b.awoken = true;
-					b.Call("Awake", null, false);
+					b.Call("Awake", null);
 				}
 			}
 			foreach (Transform child in transform.children.ToArray())
@@ -147,7 +147,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
@@ -156,7 +155,7 @@ namespace UnityEngine
 			bool received = false;
 			if (activeInHierarchy)
 				foreach (Component c in components.ToArray())
-					if (c is MonoBehaviour && ((MonoBehaviour)c).Call(methodName, value, true))
+					if (c is MonoBehaviour && ((MonoBehaviour)c).Call(methodName, value))
 						received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -202,13 +201,13 @@ namespace UnityEngine
 		static readonly List<Routine> routines = new List<Routine>();
 
 		// Calls the first method of that name, of any access, with the value where it takes one.
-		internal bool Call(string methodName, object value, bool passValue)
+		internal bool Call(string methodName, object value)
 		{
 			object ignored;
-			return Invoke(methodName, value, passValue, out ignored);
+			return Invoke(methodName, value, out ignored);
 		}
 
-		bool Invoke(string methodName, object value, bool passValue, out object result)
+		bool Invoke(string methodName, object value, out object result)
 		{
 			result = null;
 			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -216,7 +215,7 @@ namespace UnityEngine
 				{
 					if (m.Name != methodName || m.GetParameters().Length > 1)
 						continue;
-					object[] args = m.GetParameters().Length == 1 ? new object[] { passValue ? value : null } : null;
+					object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
 					try { result = m.Invoke(this, args); }
 					catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 					return true;
@@ -229,7 +228,7 @@ namespace UnityEngine
 		public void StartCoroutine(string methodName, object value)
 		{
 			object body;
-			Invoke(methodName, value, true, out body);
+			Invoke(methodName, value, out body);
 			Start((IEnumerator)body, methodName);
 		}
 
@@ -314,11 +313,11 @@ namespace UnityEngine
 						if (ReferenceEquals(b, null) || !b.awoken || b.destroyed || !go.activeInHierarchy)
 							continue;
 						if (step == "Update")
-							b.Call(step, null, false);
+							b.Call(step, null);
 						else if (!b.started)
 						{
 							b.started = true;
-							b.Call(step, null, false);
+							b.Call(step, null);
 						}
 					}
 			MonoBehaviour.StepRoutines();
