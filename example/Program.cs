@@ -59,7 +59,15 @@ public static class Program
 					Frame(stage);
 			else if (words[0] == "hit")
 			{
-				stage.Hit(stage.monsters.First(m => m.name == words[1]), int.Parse(words[2]));
+				// The last word is the damage, the words between it and `hit` the monster's name.
+				string name = string.Join(" ", words.Skip(1).Take(words.Length - 2));
+				Stage.Copies copies = stage.monsters.FirstOrDefault(m => m.name == name);
+				if (copies == null)
+				{
+					Console.WriteLine("no monster \"" + name + "\" in this scene; its monsters: " + string.Join(", ", stage.monsters.Select(m => m.name)));
+					continue;
+				}
+				stage.Hit(copies, int.Parse(words[words.Length - 1]));
 				Frame(stage);
 			}
 			else

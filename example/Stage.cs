@@ -144,6 +144,7 @@ public class Stage
 		GameObject go = Make(name);
 		go.transform.position = position;
 		go.AddComponent<Player_Info>();
+		go.AddComponent<Player_Hits>();
 		return go;
 	}
 

@@ -77,9 +77,11 @@ public class MonsterTests : Scene
 		Assert.Equal(a.transform.position.z, wolf.transform.position.z, 3);
 		Assert.True(Physics.GetIgnoreLayerCollision(wolf.gameObject.layer, LayerMask.NameToLayer("Player")));
 		Assert.True(Until(() => wolf.monster_States == Monster_States_Werewolf.Jump_Attack_End, 2.1f));
+		Assert.Equal(0f, wolf.transform.position.y);
 		Time.RunFrame(1 / 60f);
 		Assert.Equal((before + 1, 1), (a.hits, behind.hits));
 		Assert.True(GameObject.FindWithTag("CameraShake").GetComponent<Camera_Shake>().shake_check_time > 0);
+		Assert.True(Until(() => a.hits > before + 1, 10));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components (Animation with placeholder clips,
-// Rigidbody and CapsuleCollider without a physics simulation, AudioSource with placeholder clips,
+// Rigidbody with gravity onto a flat ground at y = 0 and no other physics: AddForce moves nothing
+// and Physics.Raycast finds nothing; CapsuleCollider, AudioSource with placeholder clips,
 // Renderer, Material and Shader without rendering): only the members that the game calls.
 using System.Collections.Generic;
 
@@ -77,14 +78,35 @@ namespace UnityEngine
 		}
 	}
 
-	// There is no physics simulation: a force moves nothing.
+	// Gravity only: a body that uses gravity and is not kinematic falls, and comes to rest on the
+	// ground, the plane y = 0, when it reaches it from above; a body below the ground keeps falling.
+	// A force moves nothing.
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
+		float fallSpeed;
 
 		public void MovePosition(Vector3 position) { transform.position = position; }
 		public void AddForce(Vector3 force) { }
+
+		internal void Step(float deltaTime)
+		{
+			if (!useGravity || isKinematic)
+			{
+				fallSpeed = 0;
+				return;
+			}
+			Vector3 position = transform.position;
+			fallSpeed += 9.81f * deltaTime;
+			float y = position.y - fallSpeed * deltaTime;
+			if (position.y >= 0 && y <= 0)
+			{
+				y = 0;
+				fallSpeed = 0;
+			}
+			transform.position = new Vector3(position.x, y, position.z);
+		}
 	}
 
 	public class CapsuleCollider : Component

@@ -328,6 +328,8 @@ namespace UnityEngine
 						((Animation)c).Step(frameTime);
 					else if (c is AudioSource)
 						((AudioSource)c).Step(frameTime);
+					else if (c is Rigidbody)
+						((Rigidbody)c).Step(frameTime);
 				}
 		}
 	}
