@@ -182,9 +182,8 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
             this.gameObject.animation[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
             Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
             effect_Sound.Effect_Sound_Play(attack_type, false);
-            // Turns fully toward the target in one go using the absolute angle; a target on the
-            // left turns the boss further to the right.
-            float targetAngle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+            // Turns fully toward the target in one go by the signed angle, left or right.
+            float targetAngle = RotateTowardsPosition(target.position, 360);
 
             _transform.Rotate(0, targetAngle, 0);
         }
@@ -266,11 +265,11 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 
         Set_Animation(runAnimation, runAnimationSpeed);
 
-        float targetAngle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+        float targetAngle = RotateTowardsPosition(target.position, 360);
 
         // Speed falls off with the angle: at 0 degrees full speed, at 45 half, at 90 or more the
         // boss only turns.
-        float forwardFactor = Mathf.Clamp01((90 - targetAngle) / 90);
+        float forwardFactor = Mathf.Clamp01((90 - Mathf.Abs(targetAngle)) / 90);
         Vector3 velocity = _transform.TransformDirection(Vector3.forward * forwardFactor);
 
         int gravityFactor = -10;  // set your own gravity factor, since Unity's

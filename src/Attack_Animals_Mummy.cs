@@ -233,7 +233,7 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 				// exclusive.
 				effect_Sound.Effect_Sound_Play(Random.Range(4,7), false);
 				//대상으로 회전
-				float rotation = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+				float rotation = RotateTowardsPosition(target.position, 360);
 				_transform.Rotate(0, rotation,0);
 			
 			}
@@ -343,11 +343,11 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 			float rotation = 0;
 			Vector3 rot_Dir = new Vector3();
 
-			rotation = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			rotation = RotateTowardsPosition(target.position, 360);
 			// Forward speed scales with how well the mummy faces the target. A 0 degree offset
 			// gives full speed, 45 degrees gives half, and 90 degrees or more gives none, so it
 			// turns in place.
-			float dot = Mathf.Clamp01((90 - rotation) / 90);
+			float dot = Mathf.Clamp01((90 - Mathf.Abs(rotation)) / 90);
 			rot_Dir = _transform.TransformDirection(Vector3.forward * dot);
 			
 			int mob_Gravity = -10;

@@ -303,7 +303,7 @@ public class Attack_Animals_Werewolf : MonoBehaviour {
                 Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
                 effect_Sound.Effect_Sound_Play(Random.Range(2, 7), false);
 
-                float _angle = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
+                float _angle = RotateTowardsPosition(target.position, 360f);
 
 
 
@@ -424,11 +424,11 @@ public class Attack_Animals_Werewolf : MonoBehaviour {
 
 			float _angle = 0f;
 
-			_angle = Mathf.Abs (RotateTowardsPosition (target.position, 360));
+			_angle = RotateTowardsPosition (target.position, 360);
 			
 			// Forward speed falls off as the target moves to the side. At 0° the factor is 1, at
 			// 45° it is 0.5, and at 90° or more it is 0, so the wolf turns in place.
-			float _moveSpeed_z = Mathf.Clamp01((90-_angle)/90);
+			float _moveSpeed_z = Mathf.Clamp01((90-Mathf.Abs(_angle))/90);
 
 			Vector3 direction = _transform.TransformDirection(Vector3.forward*_moveSpeed_z);
 

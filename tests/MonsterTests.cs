@@ -160,6 +160,31 @@ public class MonsterTests : Scene
 		Assert.True(a.hits >= 1);
 	}
 
+	// The target stands on the monster's left as the chase reaches it, and the monster faces it;
+	// then it steps to the monster's left as the next attack begins, and is bitten in that step.
+	[Theory]
+	[InlineData("Werewolf")]
+	[InlineData("Mummy")]
+	[InlineData("Evil Watcher")]
+	public void Monster_turns_left_to_a_target_on_its_left_as_the_chase_ends_and_as_an_attack_begins(string name)
+	{
+		MonoBehaviour monster = name == "Werewolf" ? Werewolf() : name == "Mummy" ? stage.Mummy(name, Vector3.zero) : stage.Evil_Watcher(name, Vector3.zero);
+		if (name == "Mummy")
+			((Attack_Animals_Mummy)monster).isControll = true;
+		if (name == "Evil Watcher")
+			stage.Remote<Attack_Animals_Evil_Watcher_Remote>(monster);
+		stage.Activate();
+		Func<bool> attacking = () => ((dynamic)monster).monster_States.ToString() == "Attack";
+		Received target = Player("Left", Beside(monster, -30, 0.5f));
+		Assert.True(Until(attacking, 3.1f));
+		Assert.True(Math.Abs(((dynamic)monster).Angle(target.transform)) < 20);
+		Assert.True(Until(() => !attacking(), 4) && Until(attacking, 3.2f));
+		int before = target.hits;
+		target.transform.position = Beside(monster, -30, 0.5f);
+		Frames(0.6f);
+		Assert.Equal(before + 1, target.hits);
+	}
+
 	static bool Until(Func<bool> done, float seconds)
 	{
 		for (int i = 0; i < seconds * 60 && !done(); i++)
