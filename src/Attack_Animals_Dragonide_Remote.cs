@@ -78,12 +78,11 @@ public class Attack_Animals_Dragonide_Remote : MonoBehaviour
     // Update is called once per frame
     public virtual void Update()
     {
-        bool tempFlag = true;
         if (!PhotonNetwork.isMasterClient)
         {
             // Nothing is interpolated until the first packet has arrived, otherwise the boss would
             // slide from the origin.
-            if (first_flag == tempFlag)
+            if (first_flag == true)
             {
                 if (!isMaster)
                 {
@@ -94,7 +93,7 @@ public class Attack_Animals_Dragonide_Remote : MonoBehaviour
                 {
                     // Handles losing master status: this client stops simulating and starts
                     // following the stream.
-                    if (isMaster == tempFlag)
+                    if (isMaster == true)
                     {
                         Set_Client();
                     }

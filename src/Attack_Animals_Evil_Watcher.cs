@@ -140,10 +140,6 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
             Set_Animation(walkAnimation, 1);
             RotateTowardsPosition(freePosition, 180);
 
-            int gravityFactor = -10;  // set your own gravity factor, since Unity's
-            // rigidbodies always fall at a speed of -9.8m/s^2
-            Vector3 gravity = transform.TransformDirection(Vector3.forward) + new Vector3(0, gravityFactor, 0);
-
             rigidbody.MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);
         }
     }
@@ -272,18 +268,10 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
         float forwardFactor = Mathf.Clamp01((90 - Mathf.Abs(targetAngle)) / 90);
         Vector3 velocity = _transform.TransformDirection(Vector3.forward * forwardFactor);
 
-        int gravityFactor = -10;  // set your own gravity factor, since Unity's
-        // rigidbodies always fall at a speed of -9.8m/s^2
-        Vector3 gravity = transform.TransformDirection(Vector3.forward) + new Vector3(0, gravityFactor, 0);
-
         rigidbody.MovePosition(_transform.position + velocity * run_speed * Time.deltaTime);
 
 
         Vector3 temp_Distance = _transform.position - target.position;
-
-        float temp_Distance_Temp = 0;
-
-        
 
         if (temp_Distance.magnitude <= attack_Distance)
         {

@@ -66,14 +66,12 @@ public class Attack_Animals_Evil_Watcher_Remote : MonoBehaviour
     // Update is called once per frame
     public virtual void Update()
     {
-        bool tempFlag = true;
-
         // Counts for the whole object but is only reset on a state change here.
         check_time += Time.deltaTime;
 
         if (!PhotonNetwork.isMasterClient)
         {
-            if (first_flag == tempFlag)
+            if (first_flag == true)
             {
                 if (!isMaster)
                 {
@@ -82,7 +80,7 @@ public class Attack_Animals_Evil_Watcher_Remote : MonoBehaviour
                 }
                 else
                 {
-                    if (isMaster == tempFlag)
+                    if (isMaster == true)
                     {
                         Set_Client();
                     }

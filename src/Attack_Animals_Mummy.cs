@@ -182,8 +182,6 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 		}else{
 			Set_Animation(walkAnimation,1f);
 			RotateTowardsPosition(freePosition, 180);
-			int mob_Gravity = -10;
-			Vector3 mob_Dir = _transform.TransformDirection(Vector3.forward) + new Vector3(0, mob_Gravity, 0);
 			// Movement is straight ahead. The rotation toward freePosition is capped at 180
 			// degrees per second, so the path curves.
 			rigidbody.MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);
@@ -340,24 +338,17 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 			Set_Animation(runAnimation,runAnimationSpeed);
 
 			//목표 대상를 바라보는 
-			float rotation = 0;
-			Vector3 rot_Dir = new Vector3();
-
-			rotation = RotateTowardsPosition(target.position, 360);
+			float rotation = RotateTowardsPosition(target.position, 360);
 			// Forward speed scales with how well the mummy faces the target. A 0 degree offset
 			// gives full speed, 45 degrees gives half, and 90 degrees or more gives none, so it
 			// turns in place.
 			float dot = Mathf.Clamp01((90 - Mathf.Abs(rotation)) / 90);
-			rot_Dir = _transform.TransformDirection(Vector3.forward * dot);
-			
-			int mob_Gravity = -10;
-			Vector3 mob_Dir = _transform.TransformDirection(Vector3.forward) + new Vector3(0, mob_Gravity, 0);
+			Vector3 rot_Dir = _transform.TransformDirection(Vector3.forward * dot);
 
 			rigidbody.MovePosition(_transform.position + rot_Dir * run_speed * Time.deltaTime);
 
 			Vector3 dir = _transform.position - target.position;
-			float margin_Distance =0;
-			if(dir.magnitude <= attack_Distance+margin_Distance) // 몹과 타겟간의 거리가 몹의 공격 시작 범위 block_Distance보다 가까우면 실행
+			if(dir.magnitude <= attack_Distance) // 몹과 타겟간의 거리가 몹의 공격 시작 범위 block_Distance보다 가까우면 실행
 			{
 				monster_States = Monster_States_Mummy.Attack; // 상태변경
 				// attack_min is in 0..Length-1 and attack_max is in attack_min..Length-1, so every

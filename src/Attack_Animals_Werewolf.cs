@@ -422,9 +422,7 @@ public class Attack_Animals_Werewolf : MonoBehaviour {
 		else {
 			Set_Animation (runAnimation, runAnimationSpeed);
 
-			float _angle = 0f;
-
-			_angle = RotateTowardsPosition (target.position, 360);
+			float _angle = RotateTowardsPosition (target.position, 360);
 			
 			// Forward speed falls off as the target moves to the side. At 0° the factor is 1, at
 			// 45° it is 0.5, and at 90° or more it is 0, so the wolf turns in place.

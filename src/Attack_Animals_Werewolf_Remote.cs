@@ -79,13 +79,12 @@ public class Attack_Animals_Werewolf_Remote : MonoBehaviour
 		// Update is called once per frame
 		void Update () 
 		{		    
-        var flag = true;
 			//!-- Client의 Update함수 --!//
 			if(PhotonNetwork.isMasterClient == false){
 
 				// Clients do nothing until the first packet has arrived, which avoids lerping
 				// toward the zero start position.
-				if(first_flag == flag){					
+				if(first_flag == true){					
     				//!-- 권한이 없는 상태(Client)면 위치 보간 --!//
     				if(isMaster == false){	
     						// Lerping with deltaTime*5 closes about a twelfth of the gap per frame
@@ -95,7 +94,7 @@ public class Attack_Animals_Werewolf_Remote : MonoBehaviour
     				}
     						
     				//!-- Master Client의 권한을 가지고 있을 때 권한 내놓기 --!//
-    				else if(isMaster == flag)
+    				else if(isMaster == true)
     						Set_Client();
         }
 			}

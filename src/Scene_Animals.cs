@@ -99,13 +99,12 @@ public class Scene_Animals : MonoBehaviour {
 	public virtual void Set_Interface() {
 		// buy_flag 2 means playable, 1 means locked by missions and anything else means for sale.
 		int buy_flag = 0;
-		int local_END_FLAG;
 		// Animals 0 to 2 and all escape animals are free.
 		if (select_animal_cur < 3 || select_animal_cur >= 19) {
 			buy_flag = 2;
 		}
 		else if (select_animal_cur == 18) {
-			local_END_FLAG = PlayerPrefs.GetInt("END_FLAG");
+			int local_END_FLAG = PlayerPrefs.GetInt("END_FLAG");
 			if (local_END_FLAG == 0)
 				buy_flag = 1;
 			else
