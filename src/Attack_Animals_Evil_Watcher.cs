@@ -245,8 +245,8 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
                 blood_position = this.gameObject.transform;
 
             // Blood spawns one unit below blood_position, falling back to the boss root.
-            GameObject BloodEffect_Temp = Instantiate(BloodEffect, blood_position.position + Vector3.down, Quaternion.identity) as GameObject;
-            BloodEffect_Temp.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
+            GameObject blood = Instantiate(BloodEffect, blood_position.position + Vector3.down, Quaternion.identity) as GameObject;
+            blood.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -271,9 +271,9 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
         rigidbody.MovePosition(_transform.position + velocity * run_speed * Time.deltaTime);
 
 
-        Vector3 temp_Distance = _transform.position - target.position;
+        Vector3 dir = _transform.position - target.position;
 
-        if (temp_Distance.magnitude <= attack_Distance)
+        if (dir.magnitude <= attack_Distance)
         {
             monster_States = Monster_States_Evil_Watcher.Attack;
             // Picks a combo range: with 4 attacks, min 1 and max 3 play attacks 1, 2 and 3 in
@@ -289,29 +289,29 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 
     public virtual void Check_Players()
     {
-        int distance = 0;
+        int player_count = 0;
         // Walks the players in order, each time keeping the nearer of the current and next with 8
         // in 11 odds, and stops early with 5 in 11 odds.
-        foreach (GameObject temp in Player_Info.users_info)
+        foreach (GameObject player in Player_Info.users_info)
         {
-            if (!temp)
+            if (!player)
                 continue;
 
 
             // Skips the boss's own entry, matched by name.
-            if (temp.gameObject.name == this.gameObject.name)
+            if (player.gameObject.name == this.gameObject.name)
             {
                 continue;
             }
 
-            if (distance > 0 && UnityEngine.Random.Range(0, 11) < 8)
+            if (player_count > 0 && UnityEngine.Random.Range(0, 11) < 8)
             {
-                target = Swap_Target(target.gameObject, temp.gameObject);
+                target = Swap_Target(target.gameObject, player.gameObject);
             }
             else
-                target = temp.gameObject.transform;
+                target = player.gameObject.transform;
 
-            distance++;
+            player_count++;
 
             if (UnityEngine.Random.Range(0, 11) > 5)
             {
@@ -319,7 +319,7 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
             }
         }
 
-        if (distance > 0 && target != null)
+        if (player_count > 0 && target != null)
         {
             monster_States = Monster_States_Evil_Watcher.Chasing;
             check_time = 0;
@@ -355,47 +355,47 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 
     public virtual void Check_Multiple_Attack(int _attack_range)
     {
-        float temp_Distance_plus_Distance = 0;
+        float margin_Distance = 0;
         // From the fourth combo step on, the hit reach doubles attack_Distance before the extra 5
         // units.
         if (attack_cur >= 3)
-            temp_Distance_plus_Distance = attack_Distance;
-        foreach (GameObject temp in Player_Info.users_info)
+            margin_Distance = attack_Distance;
+        foreach (GameObject player in Player_Info.users_info)
         {
-            if (!temp)
+            if (!player)
                 continue;
 
 
 
-            if (temp.gameObject.name == this.gameObject.name)
+            if (player.gameObject.name == this.gameObject.name)
             {
                 continue;
             }
 
-            Vector3 temp_Distance = _transform.position - temp.gameObject.transform.position;
+            Vector3 dir = _transform.position - player.gameObject.transform.position;
 
 
-            if (temp_Distance.magnitude > attack_Distance + 5 + temp_Distance_plus_Distance)
+            if (dir.magnitude > attack_Distance + 5 + margin_Distance)
                 continue;
 
-            if (Mathf.Abs(Angle(temp.transform)) > _attack_range)
+            if (Mathf.Abs(Angle(player.transform)) > _attack_range)
                 continue;
 
             // Every player in reach and within the cone gets a Send_Damage message, so one swing
             // can hit several.
-            this.gameObject.SendMessage("Send_Damage", temp.gameObject);
+            this.gameObject.SendMessage("Send_Damage", player.gameObject);
         }
     }
 
     public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1)
     {
-        Vector3 temp_Distance = _transform.position - taget_0.gameObject.transform.position;
-        Vector3 temp_Distance_Temp = _transform.position - taget_1.gameObject.transform.position;
+        Vector3 first = _transform.position - taget_0.gameObject.transform.position;
+        Vector3 second = _transform.position - taget_1.gameObject.transform.position;
 
         // On equal distance the first target is kept.
-        GameObject temp = temp_Distance.magnitude <= temp_Distance_Temp.magnitude ? taget_0 : taget_1;
+        GameObject swap = first.magnitude <= second.magnitude ? taget_0 : taget_1;
 
-        return temp.transform;
+        return swap.transform;
     }
 
     /// <summary>

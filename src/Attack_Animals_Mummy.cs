@@ -342,8 +342,8 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 			// Forward speed scales with how well the mummy faces the target. A 0 degree offset
 			// gives full speed, 45 degrees gives half, and 90 degrees or more gives none, so it
 			// turns in place.
-			float dot = Mathf.Clamp01((90 - Mathf.Abs(rotation)) / 90);
-			Vector3 rot_Dir = _transform.TransformDirection(Vector3.forward * dot);
+			float forwardFactor = Mathf.Clamp01((90 - Mathf.Abs(rotation)) / 90);
+			Vector3 rot_Dir = _transform.TransformDirection(Vector3.forward * forwardFactor);
 
 			rigidbody.MovePosition(_transform.position + rot_Dir * run_speed * Time.deltaTime);
 

@@ -176,9 +176,9 @@ public class Attack_Animals_Vampire_Remote : MonoBehaviour
             correctPlayerPos = (Vector3)stream.ReceiveNext();
             correctPlayerRot = (Quaternion)stream.ReceiveNext();
 
-            string animation_temp = (string)stream.ReceiveNext();
+            string animation_name = (string)stream.ReceiveNext();
             float speed = (float)stream.ReceiveNext();
-            attack_Animals.Set_Animation(animation_temp, speed);
+            attack_Animals.Set_Animation(animation_name, speed);
 
 
             float health_temp = (float)stream.ReceiveNext();

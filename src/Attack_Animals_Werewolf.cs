@@ -578,14 +578,14 @@ public class Attack_Animals_Werewolf : MonoBehaviour {
 	public virtual Transform Swap_Target (GameObject taget_0, GameObject taget_1) {
 
 		Vector3 vec1 = _transform.position - taget_0.gameObject.transform.position;
-		float n_value_0 = vec1.magnitude;
+		float distance_0 = vec1.magnitude;
 
 		Vector3 vec2 = _transform.position - taget_1.gameObject.transform.position;
-		float n_value_1 = vec2.magnitude;
+		float distance_1 = vec2.magnitude;
 		
-		GameObject target = n_value_0 <= n_value_1 ? taget_0: taget_1;
+		GameObject swap = distance_0 <= distance_1 ? taget_0: taget_1;
 		
-		return target.transform;
+		return swap.transform;
 		
 	}
 
