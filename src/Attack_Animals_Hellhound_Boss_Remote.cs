@@ -176,17 +176,17 @@ public class Attack_Animals_Hellhound_Boss_Remote : MonoBehaviour
 			if(attack_Animals.transparent_flag == true)
 			{
 				// The shader is swapped only when the transparent state changes, not on every
-				// packet. State 1 sets shader 1 and state 2 sets shader 0. Any other value keeps
-				// the current shader.
+				// packet. State 1 sets the opaque shader and state 2 the transparent one. Any other
+				// value keeps the current shader.
 				if(transparent_state != attack_Animals.transparent_state) 
 				{
 					if(attack_Animals.transparent_state == 1 )
 					{
-						attack_Animals.change_shader.Set_Shader(1);
+						attack_Animals.change_shader.Set_Shader(Shader_State.Opaque);
 						
 					}else if(attack_Animals.transparent_state == 2 )
 					{
-						attack_Animals.change_shader.Set_Shader(0);
+						attack_Animals.change_shader.Set_Shader(Shader_State.Transparent);
 					}
 				}
 			}

@@ -9,11 +9,7 @@ public class Change_Shader : MonoBehaviour {
 	public Renderer[] renderers;
 	
 	public virtual void Set_Shader(Shader_State state) {
-		Set_Shader((int)state);
-	}
-	
-	public virtual void Set_Shader(int state) {
 		foreach (Renderer r in renderers)
-			r.material.shader = shaders[state];
+			r.material.shader = shaders[(int)state];
 	}
 }

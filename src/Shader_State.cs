@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Hellhound_Boss_Remote passes the same states as numbers: 1 for opaque and 0 for transparent.
+/// The shader a monster's Change_Shader puts on; its value indexes Change_Shader.shaders.
 /// </summary>
 public enum Shader_State
 {
