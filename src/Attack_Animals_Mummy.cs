@@ -494,7 +494,7 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Rotations the towards position.
+	/// Turns toward the position.
 	/// 타겟을 회전측정
 	/// </summary>
 	public float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)

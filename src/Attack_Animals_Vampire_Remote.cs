@@ -192,7 +192,7 @@ public class Attack_Animals_Vampire_Remote : MonoBehaviour
             }
             
             health = health_temp;
-            attack_Animals.health = (health);
+            attack_Animals.health = health;
 
 
 

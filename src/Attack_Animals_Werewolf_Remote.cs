@@ -114,7 +114,7 @@ public class Attack_Animals_Werewolf_Remote : MonoBehaviour
 		
 		void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
 		{
-				// Eleven values are written here in a fixed order; the reading branch consumes
+				// Ten values are written here in a fixed order; the reading branch consumes
 				// them in the same sequence.
 				if(stream.isWriting){					
 					  stream.SendNext(attack_Animals.check_time);

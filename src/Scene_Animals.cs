@@ -57,7 +57,7 @@ public class Scene_Animals : MonoBehaviour {
 	}
 	
 	public virtual void onInitialised(UnibillState result) {
-		Debug.Log(("result: "+result));
+		Debug.Log("result: "+result);
 	}
 	
 	public virtual void onPurchased(PurchasableItem item) {
